@@ -36,10 +36,8 @@ public class GameManager : MonoBehaviour
         // each frame after the end; timeScale 0 stops elapsedTime from growing.
         if (_score >= 10)
             EndGameRoutine(1);
-
-        // Both checks can be true in the same frame; the time-out runs last and also shows the
-        // game-over canvas.
-        if (elapsedTime >= 60)
+        // A round won in the frame in which 60 s pass shows only game clear.
+        else if (elapsedTime >= 60)
         {
             EndGameRoutine(0);
         }
