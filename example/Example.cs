@@ -23,6 +23,12 @@ public static class Example
 
     public static void Step() => Engine.Step(Frame);
 
+    public static void Tap(Vector3 pixel, TouchPhase phase = TouchPhase.Began)
+    {
+        Input.touches = new[] { new Touch { position = pixel, phase = phase } };
+        Step();
+    }
+
     public static void Run(float seconds)
     {
         for (int frames = (int)MathF.Round(seconds / Frame); frames > 0; frames--) Step();
@@ -83,10 +89,7 @@ public static class Example
         {
             var word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (word is ["tap", var x, var y] && float.TryParse(x, out var pixelX) && float.TryParse(y, out var pixelY))
-            {
-                Input.touches = new[] { new Touch { position = new Vector3(pixelX, pixelY, 0), phase = TouchPhase.Began } };
-                Step();
-            }
+                Tap(new Vector3(pixelX, pixelY, 0));
             else if (word is ["wait", var text] && float.TryParse(text, out var seconds))
                 Run(seconds);
             else if (word is ["restart"])

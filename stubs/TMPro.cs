@@ -1,5 +1,4 @@
 // A plain stand-in for TextMeshPro: a text component and nothing drawn.
-namespace TMPro
-{
-    public class TextMeshProUGUI : UnityEngine.Component { public string text; }
-}
+namespace TMPro;
+
+public class TextMeshProUGUI : UnityEngine.Component { public string text; }

@@ -17,8 +17,8 @@ public static class Engine
     internal static IEnumerable<SphereCollider> Colliders() =>
         objects.Where(g => g.activeSelf).Select(g => g.GetComponent<SphereCollider>()).Where(c => c != null && c.enabled);
 
-    static IEnumerable<MonoBehaviour> Scripts() =>
-        objects.ToList().Where(g => g.activeSelf).SelectMany(g => g.components.OfType<MonoBehaviour>().ToList());
+    static List<MonoBehaviour> Scripts(GameObject g) => g.components.OfType<MonoBehaviour>().ToList();
+    static IEnumerable<MonoBehaviour> Scripts() => objects.ToList().Where(g => g.activeSelf).SelectMany(Scripts);
 
     // Start, Update and OnTriggerEnter are found by name, private or not.
     static void Call(MonoBehaviour s, string method, params object[] args) =>
@@ -46,7 +46,7 @@ public static class Engine
                         now.Add((c[i], c[j]));
             foreach (var (a, b) in now.Except(overlaps).ToList())
                 foreach (var (self, other) in new[] { (a, b), (b, a) })
-                    foreach (var s in self.gameObject.components.OfType<MonoBehaviour>().ToList())
+                    foreach (var s in Scripts(self.gameObject))
                         Call(s, "OnTriggerEnter", other);
             overlaps = now;
         }
@@ -61,7 +61,6 @@ public static class Engine
 public class Object
 {
     public static void Destroy(GameObject obj) => Engine.doomed.Add(obj);
-
 
     // Copies the object, its tag, its layer and each component into the scene.
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)

@@ -27,11 +27,8 @@ public class GameTests
         }
     }
 
-    static void Tap(GameObject target, TouchPhase phase = TouchPhase.Began)
-    {
-        Input.touches = new[] { new Touch { position = Camera.main.WorldToScreenPoint(target.transform.position), phase = phase } };
-        Step();
-    }
+    static void Tap(GameObject target, TouchPhase phase = TouchPhase.Began) =>
+        Example.Tap(Camera.main.WorldToScreenPoint(target.transform.position), phase);
 
     static GameObject Bullet() => Engine.objects.SingleOrDefault(g => g.tag == "Tiro");
     static GameObject Still(int i) => Targets().Where(t => t.GetComponent<TargetDispersal>() == null).ElementAt(i);
