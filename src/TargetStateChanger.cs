@@ -11,6 +11,8 @@ public class TargetStateChanger : MonoBehaviour
 {
     private int _startStateIndex;
     private float _stateChangerDelay = 3f;
+    // Shared, so targets started in the same frame do not get the same seed.
+    private static System.Random random = new System.Random();
 
     private bool GameIsOn;
 
@@ -19,7 +21,6 @@ public class TargetStateChanger : MonoBehaviour
     {
         GameIsOn = true;
 
-        System.Random random = new System.Random();
         // Only the parity matters: even starts blue "Comum", odd starts green "Tesouro", about
         // half each.
         _startStateIndex = random.Next(0, 360); //Retorna inteiros de 0 até o valor declarado (exclusivo)
